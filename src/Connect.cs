@@ -77,6 +77,12 @@ namespace SFProU3DExport
 		{
         }
 
+        private void HookEvents()
+        {
+            spinfireApp.CommandBarExecute += new CommandBarExecuteEventHandler(spinfireApp_CommandBarExecute);
+            spinfireApp.CommandBarBeforeUpdate += new CommandBarBeforeUpdateEventHandler(spinfireApp_CommandBarBeforeUpdate);
+        }
+
         private void CreateMenu()
         {
             // Each entry gets its own host-issued ID, and the two handlers tell the entries apart
