@@ -72,7 +72,8 @@ public class ConnectTests
 
 	/// <summary>
 	/// Clicks the entry and answers the save dialog it opens: types the file name over the one
-	/// offered and presses the button, or Cancel where no such name was offered. Returns whether the dialog offered the document's name.
+	/// offered and presses the button, or Cancel where no such name was offered. Returns whether
+	/// the dialog offered the document's name.
 	/// </summary>
 	private bool ClickAndAnswerDialog(int ctrlID, string fileName, string button)
 	{
