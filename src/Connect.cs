@@ -127,6 +127,8 @@ namespace SFProU3DExport
                     saveDialog.FilterIndex = 1;
 
                     DialogResult result = saveDialog.ShowDialog();
+                    string fileName = saveDialog.FileName;
+                    saveDialog.Dispose();
                     // Only Cancel aborts. Any other result goes on to save to the chosen file
                     // name.
                     if (result == DialogResult.Cancel)
@@ -140,7 +142,7 @@ namespace SFProU3DExport
                     else
                         viewer.SetSavingOptions("compression:off;");
 
-                    viewer.SceneSaveAsU3D(saveDialog.FileName);
+                    viewer.SceneSaveAsU3D(fileName);
                 }
             }
         }
