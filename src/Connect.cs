@@ -122,7 +122,6 @@ namespace SFProU3DExport
                     saveDialog.DefaultExt = ".U3D";
                     saveDialog.CheckFileExists = false;
                     saveDialog.CheckPathExists = true;
-                    saveDialog.AddExtension = true;
                     saveDialog.Filter = "U3D file (*.U3D)|*.u3d";
                     saveDialog.FilterIndex = 1;
 
