@@ -90,8 +90,8 @@ namespace SFProU3DExport
             menuU3DID = spinfireApp.GetUniqueCommandBarID();
             menuU3DCompressedID = spinfireApp.GetUniqueCommandBarID();
 
-            SFCommandBar toolsMenu = spinfireApp.CommandBars[1];
-            ISFCommandBarPopup exportMenu = (ISFCommandBarPopup)toolsMenu.FindControl(2, CMDID.cmdidExport, true, true);
+            SFCommandBar menuBar = spinfireApp.CommandBars[1];
+            ISFCommandBarPopup exportMenu = (ISFCommandBarPopup)menuBar.FindControl(2, CMDID.cmdidExport, true, true);
             ISFCommandBarButton buttonU3D = (ISFCommandBarButton)exportMenu.CommandBar.Controls.Add(1, menuU3DID, "U3D...", -1);
             // Starts a new group, so the U3D entries sit apart from the existing export items; the
             // compressed entry follows inside the same group.
